@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// It has no members, so attaching it changes nothing.
+/// </summary>
+public class CPrint : MonoBehaviour {
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class CameraHit : MonoBehaviour
+{
+	void Start ()
+	{
+	}
+
+	void Update ()
+	{
+	}
+}
