@@ -219,7 +219,7 @@ public class Goods : MonoBehaviour
                 LoadMaterials();
 
 
-			ModelType.goodsInstance.setDisableControl(false);
+			ModelType.goodsInstance.setDisableControl(false, true, false);
 
 
 		}

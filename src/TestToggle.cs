@@ -2,9 +2,6 @@ using UnityEngine;
 
 //事件汇
 
-//声明事件汇的事件处理函数
-public delegate string GeneralEventHandler();
-
 public class Publishser
 {
 	//声明事件，类型为 GeneralEventHandler
