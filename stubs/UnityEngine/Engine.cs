@@ -271,7 +271,7 @@ namespace UnityEngine
                     yield return Describe(go);
         }
 
-        static string F(float f) => f.ToString("0.###", CultureInfo.InvariantCulture);
+        static string F(float f) => (Math.Abs(f) < 0.0005f ? 0f : f).ToString("0.###", CultureInfo.InvariantCulture);
         static string V(Vector3 v) => "(" + F(v.x) + ", " + F(v.y) + ", " + F(v.z) + ")";
 
         public static string Describe(GameObject go)
