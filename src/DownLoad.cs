@@ -317,6 +317,7 @@ public class DownLoad : MonoBehaviour
 		yield return new WaitForSeconds (0.8f);
 		if (home == 1) {
 			home = 0;
+			TestHome.homeInstance.LoadAllModel ();
 		}
 		if (detial == 1) {
 			detial = 0;

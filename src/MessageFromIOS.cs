@@ -96,6 +96,7 @@ public class MessageFromIOS : MonoBehaviour {
 			int index = s.LastIndexOf (":");
 			string now = s.Substring (index + 1, length - index - 1);
 			ModelType.goodsInstance.talken = now;
+			TestHome.homeInstance.talken = now;
 		}
 
 		if(s=="goHome"){

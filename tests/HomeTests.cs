@@ -1,0 +1,62 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public class HomeTests
+{
+    const string Dots = "Canvas/homePanal/home_wrap";
+
+    [Fact]
+    public void HomePageLoadsEveryModelAndADotShowsItsProduct()
+    {
+        var player = new Player();
+        player.Run("wait 1.5");
+
+        Assert.Equal(3, Player.Find(Dots).transform.childCount);
+        Assert.Contains("Text:\"3\"", Player.Show(Dots + "/#2/num"));
+        Assert.True(File.Exists(Path.Combine(player.Cache, "models_shoe.unity3d")));
+        Assert.True(File.Exists(Path.Combine(player.Cache, "fabrics_leather.png")));
+        Assert.Equal("Cube/models_shirt(Clone) active pos(0, -1, 0) rot(0, 0, 0) Renderer:fabrics_blue.png", Player.Show("Cube/#2"));
+        Assert.StartsWith("Cube/models_shoe(Clone) inactive", Player.Show("Cube/#4"));
+
+        player.Run("click " + Dots + "/#2\nframes 2");
+
+        Assert.StartsWith("Cube/models_shirt(Clone) inactive", Player.Show("Cube/#2"));
+        Assert.EndsWith("active pos(0, -1, 0) rot(0, 0, 0) Renderer:fabrics_leather.png", Player.Show("Cube/#4"));
+        Assert.StartsWith("Cube/models_shoe(Clone)/yinying(Clone) active", Player.Show("Cube/#4/#0"));
+        Assert.Empty(player.Exceptions);
+    }
+
+    [Fact]
+    public void ATapOnTheModelOpensItsBannerAndAnUpwardSwipeTurnsThePage()
+    {
+        var player = new Player();
+        player.Run("wait 1.5");
+
+        player.Run("touch 0 began 540 960\ntouch 0 ended 540 960\nframes 1");
+        player.Run("touch 0 began 540 960\nwait 0.6\ntouch 0 ended 540 960\nframes 1");
+        player.Run("touch 0 began 540 500\ntouch 0 moved 540 700\ntouch 0 ended 540 900\nframes 1");
+        player.Run("touch 0 began 100 960\ntouch 0 ended 100 960\nframes 1");
+
+        Assert.Equal(new[] { "banner:1,101", "turnPage" }, player.ToApp);
+    }
+
+    [Fact]
+    public void RefreshReloadsWithTheAppsTokenAndNotWithoutNetwork()
+    {
+        var player = new Player();
+        player.Run("wait 1.5\napp userToken:abc\nnet off");
+        int requests = player.Served.Count;
+        player.Run("send TestHome Refresh\nwait 1.5");
+
+        Assert.Equal(requests, player.Served.Count);
+
+        player.Run("net on\nsend TestHome Refresh\nwait 1.5");
+
+        Assert.Equal("GET /api/banner/products Authorization: abc", player.Served.Last(l => l.Contains("banner")));
+        Assert.Equal(3, Player.Find(Dots).transform.childCount);
+        Assert.Equal(3, Player.Find("Cube").transform.childCount - 2);
+        Assert.Contains("Renderer:fabrics_blue.png", Player.Show("Cube/#2"));
+        Assert.Empty(player.Exceptions);
+    }
+}
