@@ -59,10 +59,28 @@ namespace UnityEngine
 
         internal static void Wake(GameObject go)
         {
-            if (loading || !go.inScene || !go.activeInHierarchy) return;
-            go.awake = true;
-            foreach (Component c in go.components.ToArray()) Awake(c);
-            foreach (Transform child in go.transform.children.ToArray()) Wake(child.gameObject);
+            if (!loading && go.inScene && go.activeInHierarchy) Activate(go, true, true);
+        }
+
+        /// <summary>Awake (the first time) and OnEnable on activation; OnDisable on deactivation, which stops coroutines.</summary>
+        static void Activate(GameObject go, bool on, bool top = false)
+        {
+            if (go.destroyed || (!top && !go.activeSelf)) return;
+            bool first = on && !go.awake;
+            if (on) go.awake = true;
+            foreach (Component c in go.components.ToArray())
+            {
+                if (first) Awake(c);
+                if (c is Behaviour b && b.enabled) Call(b, on ? "OnEnable" : "OnDisable");
+                if (!on && c is MonoBehaviour mb) mb.StopAllCoroutines();
+            }
+            foreach (Transform child in go.transform.children.ToArray()) Activate(child.gameObject, on);
+        }
+
+        internal static void Enable(Component c)
+        {
+            Awake(c);
+            if (c is Behaviour b && b.enabled) Call(b, "OnEnable");
         }
 
         internal static void Awake(Component c)
@@ -79,14 +97,7 @@ namespace UnityEngine
         {
             bool now = go.activeInHierarchy;
             if (now && !wasActive) Wake(go);
-            if (wasActive && !now) StopCoroutines(go);
-        }
-
-        static void StopCoroutines(GameObject go)
-        {
-            foreach (Component c in go.components)
-                if (c is MonoBehaviour mb) mb.StopAllCoroutines();
-            foreach (Transform child in go.transform.children) StopCoroutines(child.gameObject);
+            if (wasActive && !now && go.inScene) Activate(go, false, true);
         }
 
         static object Call(Component c, string method)

@@ -40,8 +40,6 @@ namespace UnityEngine
             copy.name = source.name + "(Clone)";
             foreach (var pair in map)
                 if (pair.Value is Component c) FixReferences(c, map);
-            foreach (var pair in map)
-                if (pair.Value is Component c) c.OnCloned();
             Engine.sceneRoots.Add(copy);
             Engine.Wake(copy);
             return map[original];
@@ -145,7 +143,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
             components.Add(c);
-            if (awake && activeInHierarchy) Engine.Awake(c);
+            if (awake && activeInHierarchy) Engine.Enable(c);
             return c;
         }
 
@@ -185,8 +183,6 @@ namespace UnityEngine
         public override string name { get => gameObject?.name; set => gameObject.name = value; }
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
-
-        internal virtual void OnCloned() { }
 
         /// <summary>A shallow copy of the serialised state; references are pointed at the clone afterwards.</summary>
         internal virtual Component CloneComponent()

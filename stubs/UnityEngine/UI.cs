@@ -102,9 +102,7 @@ namespace UnityEngine.UI
             {
                 toggleGroup?.toggles.Remove(this);
                 toggleGroup = value;
-                if (value == null) return;
-                if (!value.toggles.Contains(this)) value.toggles.Add(this);
-                if (on && isActiveAndEnabled) value.NotifyToggleOn(this);
+                if (isActiveAndEnabled) OnEnable();
             }
         }
 
@@ -142,7 +140,14 @@ namespace UnityEngine.UI
             return c;
         }
 
-        internal override void OnCloned() => toggleGroup?.toggles.Add(this);
+        void OnEnable()
+        {
+            if (toggleGroup == null) return;
+            if (!toggleGroup.toggles.Contains(this)) toggleGroup.toggles.Add(this);
+            if (on) toggleGroup.NotifyToggleOn(this);
+        }
+
+        void OnDisable() => toggleGroup?.toggles.Remove(this);
     }
 
     public class ToggleGroup : MonoBehaviour
