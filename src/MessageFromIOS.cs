@@ -181,6 +181,7 @@ public class MessageFromIOS : MonoBehaviour {
             string[] valsidsArr= args[1].Split(',');
 			string logoUrl = args[2];
 			CustomType.cusInstance.logoUrl = logoUrl;
+			CustomType.cusInstance.readOnlyValsids.Clear();
             for(int i=0;i<valsidsArr.Length;i++)
             {
                 CustomType.cusInstance.readOnlyValsids.Add(valsidsArr[i]);
