@@ -41,6 +41,7 @@ namespace UnityEngine
             {
                 if (url.StartsWith("file://")) return (await File.ReadAllBytesAsync(url.Substring("file://".Length)), null);
                 var message = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
+                message.Headers.ConnectionClose = true;
                 if (postData != null) message.Content = new ByteArrayContent(postData);
                 if (headers != null)
                     foreach (var h in headers) message.Headers.TryAddWithoutValidation(h.Key, h.Value);
