@@ -244,12 +244,12 @@ public static class Scenes
         garment.trCam = cam.transform;
         garment.parentObject = cusGoodsRoot;
         garment.textBtnPrefabs = textBtn;
-        garment.mat_container = Ui("mat_container", garment.left);
-        garment.mainItem_container = Ui("mainItem_container", garment.left);
+        garment.mat_container = Ui("mat_container", cusdetail);
+        garment.mainItem_container = Ui("mainItem_container", cusdetail);
         Add<ScrollRect>(garment.mainItem_container);
-        garment.secItem_container = Ui("secItem_container", garment.left);
+        garment.secItem_container = Ui("secItem_container", cusdetail);
         Add<ScrollRect>(garment.secItem_container);
-        garment.Fig_container = Ui("Fig_container", garment.left);
+        garment.Fig_container = Ui("Fig_container", cusdetail);
         garment.materials_containerpfb = Prefab(Ui("matContainer", null));
         Add<ScrollRect>(garment.materials_containerpfb);
         garment.Figure_containerpfb = Prefab(Ui("figContainer", null));

@@ -222,7 +222,7 @@ public class CusGoods : MonoBehaviour
 				Customized.cusInstance.shoeShadow = shoeShadow;
 			}
 
-			store.jsonToLoadResourcesCus(jsondata);
+			CallbackCus();
 
 		} else { // 出现请求错误
 		
@@ -549,6 +549,7 @@ public class CusGoods : MonoBehaviour
 				yifuItemClass=currentSecItem;
 				LoadMaterialsPart ();
 			}else{
+				findColor=false;
 				for (int i=0; i<currentSecItem.currentMaterialItemList[currentSecItem.modelnum].jsonModel.Count; i++) {//遍历当前modelnum
 					if(currentSecItem.currentMaterialItemList[currentSecItem.modelnum].jsonModel[i]["name"].ToString()==colorName){
 						findColor=true;
@@ -712,7 +713,7 @@ public class CusGoods : MonoBehaviour
 			yield return www;
 			if (www.error == null) { //没有错误
 				
-				if(currentSecItem.currentMaterialItemList[currentSecItem.modelnum].figItem_wrap.transform.childCount!=0){
+				if(btn.transform.parent.childCount!=0){
 					
 					Image theImage = btn.transform.GetChild(0).GetComponent<Image>();
 					

@@ -245,8 +245,8 @@ public class Customized : MonoBehaviour {
                 btnArr_Goods[index].SetActive(false);
                 continue;
             }
-            string name = jsons["id"].ToString();
-            StartCoroutine(LoadGoodsBtnImage((string)jsons["thumb_small_file_id"], btnArr_Goods[index], name));
+            string name = jsons["id"][index].ToString();
+            StartCoroutine(LoadGoodsBtnImage((string)jsons["thumb_small_file_id"][index], btnArr_Goods[index], name));
             btnArr_Goods[index].SetActive(true);
             Toggle tg = btnArr_Goods[index].transform.GetChild(0).GetComponent<Toggle>();
             tg.group = goodsToggle;
