@@ -249,28 +249,28 @@ namespace UnityEngine
         public static string PathOf(GameObject go) =>
             go.transform.parentTransform == null ? go.name : PathOf(go.transform.parentTransform.gameObject) + "/" + go.name;
 
-        /// <summary>UnitySendMessage: calls a public method by name on the active object's components.</summary>
+        /// <summary>UnitySendMessage: calls a public method by name on every script of the active object.</summary>
         public static bool SendMessage(string objectName, string method, string arg)
         {
             GameObject go = GameObject.Find(objectName);
-            if (go == null) return false;
-            foreach (Component c in go.components.ToArray())
+            bool found = false;
+            foreach (MonoBehaviour c in go?.components.OfType<MonoBehaviour>().ToArray() ?? new MonoBehaviour[0])
             {
                 MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
                     .FirstOrDefault(x => x.Name == method && x.GetParameters().Length <= 1);
                 if (m == null) continue;
+                found = true;
                 ParameterInfo[] ps = m.GetParameters();
                 object[] args = ps.Length == 0 ? null
                     : new[] { Convert.ChangeType(arg ?? string.Empty, ps[0].ParameterType, CultureInfo.InvariantCulture) };
                 try
                 {
                     object result = m.Invoke(c, args);
-                    if (result is IEnumerator routine && c is MonoBehaviour mb) mb.StartCoroutine(routine);
+                    if (result is IEnumerator routine) c.StartCoroutine(routine);
                 }
                 catch (TargetInvocationException e) { Exception(e.InnerException); }
-                return true;
             }
-            return false;
+            return found;
         }
 
         /// <summary>The scene under a path (or all of it), one line an object.</summary>

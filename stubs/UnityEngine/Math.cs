@@ -127,7 +127,7 @@ namespace UnityEngine
         {
             float deg = (float)Math.Round(radians * 180.0 / Math.PI, 4);
             deg %= 360f;
-            return deg < 0 ? deg + 360f : deg;
+            return deg < 0 ? deg + 360f : deg + 0f;
         }
 
         public override string ToString() =>
