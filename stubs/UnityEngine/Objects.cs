@@ -94,7 +94,6 @@ namespace UnityEngine
         public bool activeSelf { get; internal set; } = true;
         public string tag { get; set; } = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
         public GameObject(string name, params Type[] components) : this(name, true)
         {

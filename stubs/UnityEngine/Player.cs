@@ -91,7 +91,6 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         /// <summary>Like the editor playing the Android build target: not a mobile platform.</summary>
         public static bool isMobilePlatform => false;
-        public static bool quitRequested { get; private set; }
 
         public static string persistentDataPath
         {
@@ -105,7 +104,8 @@ namespace UnityEngine
         }
 
         public static AsyncOperation LoadLevelAsync(string name) => Engine.LoadSceneAsync(name);
-        public static void Quit() => quitRequested = true;
+        /// <summary>The host's player keeps running: it ends when the host does.</summary>
+        public static void Quit() { }
     }
 
     public static class Debug
@@ -155,7 +155,7 @@ namespace UnityEngine
         public int height { get; internal set; }
     }
 
-    public enum TextureFormat { ARGB32 = 5, RGBA32 = 4 }
+    public enum TextureFormat { RGBA32 = 4 }
 
     public class Texture2D : Texture
     {
