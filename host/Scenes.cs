@@ -180,7 +180,6 @@ public static class Scenes
         detail.nextButton = Btn("nextButton", detailPanal, detail.NextButtonClick, false);
         detail.lastImage = Ui("lastImage", detailPanal);
         detail.nextImage = Ui("nextImage", detailPanal);
-        detail.Goods_wrap = Ui("Goods_wrap", detailPanal);
 
         // Spec-based customisation (CustomType + CustomizedMade).
         CustomType custom = Add<CustomType>(Obj("CustomType"));

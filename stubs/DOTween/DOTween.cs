@@ -35,10 +35,10 @@ namespace DG.Tweening
         {
             this.target = target;
             this.duration = duration;
-            if (running.Count == 0) Engine.AfterUpdate -= UpdateAll;
-            if (running.Count == 0) Engine.AfterUpdate += UpdateAll;
             running.Add(this);
         }
+
+        static Tween() => Engine.AfterUpdate += UpdateAll;
 
         static void UpdateAll()
         {

@@ -27,8 +27,6 @@ namespace UnityEngine
         /// <summary>Runs after every Update of a frame (DOTween's tweens advance here).</summary>
         public static event Action AfterUpdate;
 
-        public static IEnumerable<GameObject> Roots => sceneRoots.ToArray();
-
         /// <summary>Registers the code that builds a scene, as a scene file would hold it.</summary>
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
 
@@ -131,9 +129,12 @@ namespace UnityEngine
                 foreach (GameObject d in All(child.gameObject)) yield return d;
         }
 
+        /// <summary>Every object of the scene that is active in the hierarchy, in hierarchy order.</summary>
+        internal static IEnumerable<GameObject> ActiveObjects() =>
+            sceneRoots.ToArray().SelectMany(All).Where(g => !g.destroyed && g.activeInHierarchy);
+
         static List<MonoBehaviour> Behaviours() =>
-            sceneRoots.ToArray().SelectMany(All).Where(g => !g.destroyed && g.activeInHierarchy)
-                .SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+            ActiveObjects().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
 
         /// <summary>One frame of deltaTime seconds.</summary>
         public static void Frame(float deltaTime = 0.02f)

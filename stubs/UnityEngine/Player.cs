@@ -244,29 +244,20 @@ namespace UnityEngine
             hit = default;
             if (ray.direction.sqrMagnitude == 0) return false;
             float best = float.MaxValue;
-            foreach (GameObject root in Engine.Roots)
-                foreach (BoxCollider box in Colliders(root))
+            foreach (BoxCollider box in Engine.ActiveObjects().SelectMany(g => g.components.OfType<BoxCollider>()))
+            {
+                Vector3 o = box.transform.InverseTransformPoint(ray.origin) - box.center;
+                Vector3 d = box.transform.InverseTransformPoint(ray.origin + ray.direction) - box.center - o;
+                Vector3 half = box.size * 0.5f;
+                float tmin = 0, tmax = float.MaxValue;
+                if (Slab(o.x, d.x, half.x, ref tmin, ref tmax) && Slab(o.y, d.y, half.y, ref tmin, ref tmax) &&
+                    Slab(o.z, d.z, half.z, ref tmin, ref tmax) && tmin < best)
                 {
-                    Vector3 o = box.transform.InverseTransformPoint(ray.origin) - box.center;
-                    Vector3 d = box.transform.InverseTransformPoint(ray.origin + ray.direction) - box.center - o;
-                    Vector3 half = box.size * 0.5f;
-                    float tmin = 0, tmax = float.MaxValue;
-                    if (Slab(o.x, d.x, half.x, ref tmin, ref tmax) && Slab(o.y, d.y, half.y, ref tmin, ref tmax) &&
-                        Slab(o.z, d.z, half.z, ref tmin, ref tmax) && tmin < best)
-                    {
-                        best = tmin;
-                        hit = new RaycastHit { collider = box, distance = tmin };
-                    }
+                    best = tmin;
+                    hit = new RaycastHit { collider = box, distance = tmin };
                 }
+            }
             return hit.collider != null;
-        }
-
-        static IEnumerable<BoxCollider> Colliders(GameObject go)
-        {
-            if (!go.activeSelf) yield break;
-            foreach (BoxCollider b in go.components.OfType<BoxCollider>()) yield return b;
-            foreach (Transform child in go.transform.children.ToArray())
-                foreach (BoxCollider b in Colliders(child.gameObject)) yield return b;
         }
 
         static bool Slab(float o, float d, float half, ref float tmin, ref float tmax)
@@ -287,11 +278,8 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
 
         public static Camera main =>
-            Engine.Roots.SelectMany(All).Where(g => g.activeInHierarchy && g.tag == "MainCamera")
+            Engine.ActiveObjects().Where(g => g.tag == "MainCamera")
                 .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
-
-        static IEnumerable<GameObject> All(GameObject go) =>
-            new[] { go }.Concat(go.transform.children.ToArray().SelectMany(t => All(t.gameObject)));
 
         /// <summary>A perspective ray through a screen point (pixels from the bottom left).</summary>
         public Ray ScreenPointToRay(Vector3 p)
