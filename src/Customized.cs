@@ -119,6 +119,7 @@ public class Customized : MonoBehaviour {
         }
         lastTypeID = typeid;
         cusPanal.SetActive(true);
+        MessageFromIOS.ShowHomePage(false);
 
 
 
@@ -140,6 +141,7 @@ public class Customized : MonoBehaviour {
         DestroyGoodsBtns();
 
         cusPanal.SetActive(true);
+        MessageFromIOS.ShowHomePage(false);
         StartCoroutine(InterGoodsByType1(id));
     }
 
@@ -366,6 +368,7 @@ public class Customized : MonoBehaviour {
             cusPanal.SetActive(false);
             DestroyGoodsBtns();
             resetCam(0);
+            MessageFromIOS.ShowHomePage(true);
 
         }
     }

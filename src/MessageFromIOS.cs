@@ -66,6 +66,19 @@ public class MessageFromIOS : MonoBehaviour {
 	}
 
 	/// <summary>
+	///   打开产品时首页让位（false），回首页时恢复（true）
+	/// </summary>
+	/// <param name="show"></param>
+	public static void ShowHomePage(bool show)
+	{
+		TestHome.homeInstance.homePanal.SetActive(show);
+		if (show)
+			TestHome.homeInstance.showModel();
+		else
+			TestHome.homeInstance.hideModel();
+	}
+
+	/// <summary>
 	/// 接收来自ios的消息
 	/// </summary>
 	/// <param name="s">Message.</param>
@@ -103,7 +116,7 @@ public class MessageFromIOS : MonoBehaviour {
 			ModelType.goodsInstance.routerBack ();
 			Controller.cmd.mcoHorizontal = 0f;
 			CustomType.cusInstance.routerBack ();
-
+			ShowHomePage(true);
 		}
 		if(s=="fullScreen"){
 			ModelType.goodsInstance.FullScreen ();
@@ -124,6 +137,7 @@ public class MessageFromIOS : MonoBehaviour {
 			string s1 = s.Substring (index + 1, index1 - index - 1);
 			string s2 = s.Substring (index1 + 1, length - index1 - 1);
 			Controller.cmd.mcoHorizontal = 0f;
+			ShowHomePage(false);
 			CustomType.cusInstance.routerToGoods(s1,s2);
 		}
 			
@@ -149,6 +163,7 @@ public class MessageFromIOS : MonoBehaviour {
 			{
 				Controller.cmd.mcoHorizontal = 0f;
 			}else{
+				ShowHomePage(false);
 				ModelType.goodsInstance.routerToGoods (fbxid, detailid);
 				Controller.cmd.mcoHorizontal = 0f;
 			}	
@@ -189,6 +204,7 @@ public class MessageFromIOS : MonoBehaviour {
 
 			CustomType.cusInstance.isReadOnlyCus = true;
 			CustomType.cusInstance.isOrderinter = args[3]=="1";
+			ShowHomePage(false);
 
             CustomType.cusInstance.ReadOnlyRouterToGoods(fid);
 		}

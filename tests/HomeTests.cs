@@ -59,4 +59,21 @@ public class HomeTests
         Assert.Contains("Renderer:fabrics_blue.png", Player.Show("Cube/#2"));
         Assert.Empty(player.Exceptions);
     }
+
+    [Fact]
+    public void AnOpenedProductHidesTheHomePageAndGoHomeBringsItBack()
+    {
+        var player = new Player();
+        player.Run("wait 1.5\napp detail:2,102\nwait 1.5");
+
+        Assert.False(Player.Find("Canvas/homePanal").activeSelf);
+        Assert.DoesNotContain(Enumerable.Range(2, 3), i => Player.Find("Cube/#" + i).activeSelf);
+
+        player.Run("touch 0 began 540 960\ntouch 0 ended 540 960\nframes 1\napp goHome\nframes 2");
+
+        Assert.DoesNotContain(player.ToApp, m => m.StartsWith("banner:"));
+        Assert.True(Player.Find("Canvas/homePanal").activeSelf);
+        Assert.Equal("Cube/models_shirt(Clone) active pos(0, -1, 0) rot(0, 0, 0) Renderer:fabrics_blue.png", Player.Show("Cube/#2"));
+        Assert.Empty(player.Exceptions);
+    }
 }
