@@ -597,6 +597,7 @@ public class CusGoods : MonoBehaviour
 						StartCoroutine (ChangeyifuMaterial (yifuItemClass.currentMaterialItemList[yifuItemClass.modelnum].jsonModel[num]["materials"]["uv1_file_id"].ToString ()));
 					})
 					;
+						loadoverqitaMat=true;
 						foreach (var i in mainItemAndSecItem.Keys) {
 							if(i!=yifuItemClass.currentMainbtn){
 								for (int n = 0; n < mainItemAndSecItem[i].currentMaterialItemList.Count; n++) {
@@ -604,6 +605,7 @@ public class CusGoods : MonoBehaviour
 										for (int k = 0; k < mainItemAndSecItem[i].currentMaterialItemList[n].jsonModel.Count; k++) {
 											if(mainItemAndSecItem[i].currentMaterialItemList[n].jsonModel[k]["name"].ToString()==colorName){
 												Debug.Log(mainItemAndSecItem[i].currentMaterialItemList[n].jsonModel[k]["name"].ToString());
+												loadoverqitaMat=false;
 												StartCoroutine (ChangeOtherMaterial (mainItemAndSecItem[i].currentMaterialItemList[n].jsonModel[k]["materials"]["uv1_file_id"].ToString (),mainItemAndSecItem[i].currentMaterialItemList[n].partModel));
 											}
 

@@ -375,7 +375,7 @@ public class Goods : MonoBehaviour
 
     void shichuanButton(string id)
     {
-        if (id == "3")
+        if (id == "3" || jsons["tryit"].ToString() != "1")
             shichuan.SetActive(false);
         else
             shichuan.SetActive(true);

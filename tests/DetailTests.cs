@@ -75,6 +75,9 @@ public class DetailTests
         Assert.False(Player.Find("female").activeSelf);
         Assert.NotNull(Player.Find("Cube/modelmanage/101"));
 
+        player.Run("app detail:1,104\nwait 2");
+        Assert.False(Player.Find(Panel + "/shichuan").activeSelf);
+
         player.Run("app detail:1,102\nwait 2\nclick " + Panel + "/shichuan\nframes 2");
         Assert.True(Player.Find("male").activeSelf);
         Assert.NotNull(Player.Find("male/modelmanage/102"));

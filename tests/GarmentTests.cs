@@ -60,6 +60,11 @@ public class GarmentTests
     {
         Player player = Open();
 
+        player.Run("click " + Detail + "/mat_container/#0/#0/#2/toggle\nwait 0.5");
+        Assert.True(Player.Find(Models).activeSelf);
+        Assert.EndsWith("white.png _UV2Tex:transparent", Player.Show(Models + "/#0"));
+        Assert.EndsWith("red.png _UV2Tex:transparent", Player.Show(Models + "/#1"));
+
         player.Run("click " + Detail + "/mat_container/#0/#0/#1/toggle\nwait 0.5");
         Assert.EndsWith("blue.png _UV2Tex:transparent", Player.Show(Models + "/#0"));
         Assert.EndsWith("blue.png _UV2Tex:transparent", Player.Show(Models + "/#1"));
