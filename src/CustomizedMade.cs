@@ -383,7 +383,9 @@ public class CustomizedMade : MonoBehaviour
                 }
             }
         }
-        if (canCreate)
+        // specMenu is set once the menus are built, so a later callback (such as the upload
+        // material's own) does not build them again.
+        if (canCreate && specMenu == null)
         {
             RemoveSpecItem();
         }
@@ -423,10 +425,14 @@ public class CustomizedMade : MonoBehaviour
                 }
             }
             // A spec left with no values is dropped entirely, so it gets no button or thumbnail
-            // menu.
+            // menu. LingZiSpecIndex moves with the specs after it.
             if (specsInfo[i].valCount == 0)
             {
                 specsInfo.RemoveAt(i);
+                if (i < LingZiSpecIndex)
+                {
+                    LingZiSpecIndex--;
+                }
             }
         }
         CreateSpecMenu();
@@ -838,10 +844,12 @@ public class CustomizedMade : MonoBehaviour
                                                 }
                                             }
                                         }
-                                        else //如果是定制logo的uplod，则选取本地图片，并下载到本地，再作设置
+                                        else if (!CustomType.cusInstance.isReadOnlyCus) //如果是定制logo的uplod，则选取本地图片，并下载到本地，再作设置
                                         {
-                                            // The texture is loaded only after the native picker
-                                            // returns a file name. The chosen name replaces
+                                            // A saved design gets its logo from GetLogoFromApp, so
+                                            // only the editable view opens the picker. The texture
+                                            // is loaded only after the native picker returns a
+                                            // file name. The chosen name replaces
                                             // material_file_id, so later reuse points at the
                                             // picked logo.
                                             MessageFromIOS.PickCustomLogo(delegate (string logoFileName)
@@ -924,7 +932,11 @@ public class CustomizedMade : MonoBehaviour
                 LingZiSpecId = baseId;
             }
         }
-        // This assumes a LingZi spec was found during parsing. Index -1 would throw here.
+        // Without a LingZi spec (order mode builds none) there is no toggle to follow.
+        if (LingZiSpecIndex == -1)
+        {
+            return;
+        }
         for (int i = 0; i < specsInfo[LingZiSpecIndex].valsinfo.Count; i++)
         {
             if (specsInfo[LingZiSpecIndex].valsinfo[i].id == LingZiSpecId)

@@ -111,12 +111,15 @@ public class CustomTests
         Assert.True(Player.Find(Model + "/#2").activeSelf);
         Assert.EndsWith("_UV2Tex:customer-logo.png", Player.Show(Model + "/#0"));
         Assert.Contains(player.Served, l => l == "GET /api/product/201");
+        Assert.DoesNotContain("pickCustomLogo", player.ToApp);
 
-        player.Run("app readonlyCustomDetail:201;12;logos/customer-logo.png;1\nwait 3");
+        player.Run("app readonlyCustomDetail:201;12,21,32;logos/customer-logo.png;1\nwait 3");
 
         Assert.Contains(player.Served, l => l == "GET /api/order/product/show/201");
-        Assert.Equal(1, Player.Find(Specs).transform.childCount);
+        Assert.Equal(3, Player.Find(Specs).transform.childCount);
         Assert.True(Player.Find(Model + "/#2").activeSelf);
+        Assert.EndsWith("Renderer:fabrics_blue.png _UV2Tex:transparent", Player.Show(Model + "/#0"));
+        Assert.EndsWith("Renderer:fabrics_black.png _UV2Tex:transparent", Player.Show(Model + "/#3"));
         Assert.Empty(player.Exceptions);
     }
 
