@@ -72,10 +72,10 @@ public class MessageFromIOS : MonoBehaviour {
 	public static void ShowHomePage(bool show)
 	{
 		TestHome.homeInstance.homePanal.SetActive(show);
-		if (show)
-			TestHome.homeInstance.showModel();
-		else
+		if (!show)
 			TestHome.homeInstance.hideModel();
+		else if (TestHome.homeInstance.modelObject.Count > 0 && !TestHome.homeInstance.modelObject.ContainsValue(null))
+			TestHome.homeInstance.showModel(); // 模型未加载完时由LoadHomeGood显示
 	}
 
 	/// <summary>

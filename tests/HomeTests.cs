@@ -64,7 +64,10 @@ public class HomeTests
     public void AnOpenedProductHidesTheHomePageAndGoHomeBringsItBack()
     {
         var player = new Player();
-        player.Run("wait 1.5\napp detail:2,102\nwait 1.5");
+        player.Run("app goHome\nsend Customized Inter 1\nsend Customized routerBack\nwait 1.5");
+        Assert.Equal("Cube/models_shirt(Clone) active pos(0, -1, 0) rot(0, 0, 0) Renderer:fabrics_blue.png", Player.Show("Cube/#2"));
+
+        player.Run("app detail:2,102\nwait 1.5");
 
         Assert.False(Player.Find("Canvas/homePanal").activeSelf);
         Assert.DoesNotContain(Enumerable.Range(2, 3), i => Player.Find("Cube/#" + i).activeSelf);
