@@ -184,7 +184,7 @@ public class Controller : MonoBehaviour
             }
             else if (mcnValidCount == 2)
             {
-                break;
+                continue;
             }
             else if (tTouch.phase == TouchPhase.Began)
             {
@@ -314,6 +314,11 @@ public class Controller : MonoBehaviour
                     pos.x = curMaxX;
                     Buffer(pos, -J_END_DAMP_LENGTH, 0, 0);
                 }
+                else if (HConstraint && pos.x < -curMaxX)
+                {
+                    pos.x = -curMaxX;
+                    Buffer(pos, J_END_DAMP_LENGTH, 0, 0);
+                }
                 else
                 {
                     trCam.localPosition = pos;
@@ -343,7 +348,7 @@ public class Controller : MonoBehaviour
                 }
                 else if (upDown == ControlType.RotateModel)
                 {
-                    trEn.Rotate(Vector3.right, offsetX * Time.deltaTime * J_PAN_SPEED);
+                    trEn.Rotate(Vector3.right, offsetY * Time.deltaTime * J_PAN_SPEED);
                     mcoVertical = offsetY * J_PAN_SPEED;
                 }
             }
@@ -364,7 +369,7 @@ public class Controller : MonoBehaviour
                 }
                 else if (upDown == ControlType.RotateModel)
                 {
-                    trEn.Rotate(Vector3.right, offsetX * Time.deltaTime * J_PAN_SPEED);
+                    trEn.Rotate(Vector3.right, offsetY * Time.deltaTime * J_PAN_SPEED);
                     mcoVertical = offsetY * J_PAN_SPEED;
                 }
             }

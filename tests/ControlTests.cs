@@ -50,6 +50,11 @@ public class ControlTests
 
         player.Run("touch 0 moved 540 1000\nframes 1\ntouch 0 ended 540 1000\nframes 1");
         Assert.Equal(0.02f, Cam().y, 3);
+
+        Controller.cmd.upDown = ControlType.RotateModel;
+        player.Run("touch 0 began 540 900\ntouch 0 moved 540 1000\nframes 1");
+        Assert.Equal(2f, Player.Find("Cube").transform.eulerAngles.x, 2);
+        player.Run("touch 0 ended 540 1000\nframes 1");
     }
 
     [Fact]
@@ -68,6 +73,12 @@ public class ControlTests
         player.Run("touch 0 moved 290 960\ntouch 1 moved 791 960\nframes 1");
         Assert.Equal(-0.976f, Cam().z, 3);
         player.Run("touch 0 ended 290 960\ntouch 1 ended 791 960\nframes 1");
+
+        Controller.cmd.disabledScale = false;
+        player.Run("touch 0 began 440 960\ntouch 1 began 640 960\nframes 1\ntouch 1 ended 640 960\nframes 1\ntouch 0 ended 440 960\nframes 1");
+        player.Run("touch 0 began 440 960\ntouch 1 began 640 960\nframes 1\ntouch 0 moved 439 960\ntouch 1 moved 641 960\nframes 1");
+        Assert.Equal(-0.976f, Cam().z, 3);
+        player.Run("touch 0 ended 439 960\ntouch 1 ended 641 960\nframes 1");
     }
 
     [Fact]
@@ -85,6 +96,11 @@ public class ControlTests
 
         player.Run("touch 0 moved 440 960\nwait 0.3\ntouch 0 ended 440 960\nframes 1");
         Assert.Equal(limit, Cam().x, 3);
+
+        Controller.cmd.rotVertical = true;
+        player.Run("wait 0.5\ntouch 0 began 600 960\ntouch 0 moved 560 960\nframes 1");
+        Assert.Equal(-limit, Cam().x, 3);
+        player.Run("touch 0 ended 560 960\nframes 1");
     }
 
     [Fact]
