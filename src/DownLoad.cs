@@ -56,7 +56,7 @@ public class DownLoad : MonoBehaviour
 			dicIndex = 1;
 			int n = 0;
 			for (int p = 0; p < home_jsons_copy ["data"].Count; p++) {
-				if(!quenes.ContainsValue((string)home_jsons_copy ["data"] [p] [modelId]) && (string)home_jsons_copy ["data"] [p] [modelId] != null){
+				if(home_jsons_copy ["data"] [p] [modelId] != null && !quenes.ContainsValue((string)home_jsons_copy ["data"] [p] [modelId])){
 					n++;
 					quenes.Add (n,(string)home_jsons_copy ["data"] [p] [modelId]);
 					if ( !isExsits( (string)home_jsons_copy ["data"] [p] ["sku"] ["material_file_id"] )) {
@@ -64,12 +64,13 @@ public class DownLoad : MonoBehaviour
 						quenes.Add (n, (string)home_jsons_copy["data"] [p]["sku"] ["material_file_id"]);
 					}
 				}
-				if((string)home_jsons_copy ["data"] [p] [modelId] != null){
+				if(home_jsons_copy ["data"] [p] [modelId] != null){
 					lostNum.Add (p);
 				}
 			}
 			quenes_length = quenes.Count;
 		}catch{
+			quenes_length = quenes.Count;
 		}
 	}
 
@@ -82,12 +83,13 @@ public class DownLoad : MonoBehaviour
 			quenes.Clear ();
 			dicIndex = 1;
 			int n = 0;
-			if(!isExsits( (string)detial_jsons_copy [modelId])){
+			if(detial_jsons_copy [modelId] != null && !isExsits( (string)detial_jsons_copy [modelId])){
 				n++;
 				quenes.Add (n,(string)detial_jsons_copy [modelId]);
 			}
 			for (int p = 0; p < detial_jsons_copy ["materials"].Count; p++) {
-				if(!quenes.ContainsValue((string)detial_jsons_copy ["materials"][p]["material_file_id"])
+				if(detial_jsons_copy ["materials"][p]["material_file_id"] != null
+					&& !quenes.ContainsValue((string)detial_jsons_copy ["materials"][p]["material_file_id"])
 					&&!isExsits((string)detial_jsons_copy ["materials"][p]["material_file_id"])){
 					n++;
 					quenes.Add (n,(string)detial_jsons_copy ["materials"][p]["material_file_id"]);
@@ -95,6 +97,7 @@ public class DownLoad : MonoBehaviour
 			}
 			quenes_length = quenes.Count;
 		}catch{
+			quenes_length = quenes.Count;
 			ModelType.goodsInstance.canRefresh = true;
 		}
 
@@ -130,14 +133,10 @@ public class DownLoad : MonoBehaviour
 		//下载缩略图
 		for (int p = 0; p < thumbType_jsons_copy["data"].Count; p++)
 		{
-			if(!thumbQuenes.ContainsValue((string)thumbType_jsons_copy["data"][p]["thumb_small_file_id"])){
+			if(!thumbQuenes.ContainsValue((string)thumbType_jsons_copy["data"][p]["thumb_small_file_id"])
+				&& !isExsits( (string)thumbType_jsons_copy ["data"] [p] ["thumb_small_file_id"] )){
 				n++;
 				thumbQuenes.Add(n, (string)thumbType_jsons_copy["data"][p]["thumb_small_file_id"]);
-				if ( !isExsits( (string)thumbType_jsons_copy ["data"] [p] ["thumb_small_file_id"] )) {
-					n++;
-					thumbQuenes.Add (n, (string)thumbType_jsons_copy["data"] [p]["thumb_small_file_id"]);
-				}
-
 			}
 		}
 
@@ -167,6 +166,10 @@ public class DownLoad : MonoBehaviour
 		thumbType = 1;
 		thumbType_jsons_copy = jd;
 		JsonToQueueThumbImage ();
+		//缩略图队列交给公共下载
+		quenes = new Dictionary<int, string> (thumbQuenes);
+		dicIndex = thumbDicIndex;
+		quenes_length = thumbQuenes_length;
 		reDoAsset ();
 	}
 	private string modelId;
@@ -214,7 +217,8 @@ public class DownLoad : MonoBehaviour
 				byte[] infoWWW = w.bytes;
 				int infoLenth = infoWWW.Length;   
 
-				CreateModelFile(Application.persistentDataPath, filename, infoWWW, infoLenth);
+				if (w.error == null)
+					CreateModelFile(Application.persistentDataPath, filename, infoWWW, infoLenth);
 
 				Resources.UnloadUnusedAssets (); 
 				w = null;

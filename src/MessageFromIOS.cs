@@ -27,11 +27,14 @@ public class MessageFromIOS : MonoBehaviour {
 
 
 	/// <summary>
-	/// 给Android发消息
+	/// 给App发消息（Android或iOS）
 	/// </summary>
 	/// <param name="message">Message.</param>
 	public static void SendMessageToAPP(string message)
 	{
+#if UNITY_IPHONE
+		sendMessageToIOS(message);
+#else
 		try
 		{
 			AndroidJavaClass jc =  new AndroidJavaClass( "com.unity3d.player.UnityPlayer" );
@@ -42,6 +45,7 @@ public class MessageFromIOS : MonoBehaviour {
 		{
 			Debug.Log("与App交互异常");
 		}
+#endif
 	}
 
 

@@ -110,6 +110,16 @@ public class DetailTests
     }
 
     [Fact]
+    public void AFabricWithAMissingOrEmptyFileIsNotCachedAndTheModelStillLoads()
+    {
+        Player player = Open("detail:2,105");
+
+        Assert.EndsWith("Renderer:fabrics_white.png", Player.Show("Cube/modelmanage/105/model/#0"));
+        Assert.False(File.Exists(Path.Combine(player.Cache, "fabrics_missing.png")));
+        Assert.Empty(player.Exceptions);
+    }
+
+    [Fact]
     public void AShoeStaysOnTheCubeAndTurnsFreelyInFullScreen()
     {
         Player player = Open("detail:3,103");

@@ -28,6 +28,18 @@ public class HomeTests
     }
 
     [Fact]
+    public void TheThumbnailListIsDownloadedIntoTheCache()
+    {
+        var player = new Player();
+        player.Run("wait 1.5");
+
+        DownLoad.store.jsonToLoadResourcesThumb(LitJson.JsonMapper.ToObject("{\"data\":[{\"thumb_small_file_id\":\"thumbs/shirt.png\"}]}"));
+        player.Run("wait 0.5");
+
+        Assert.True(File.Exists(Path.Combine(player.Cache, "thumbs_shirt.png")));
+    }
+
+    [Fact]
     public void ATapOnTheModelOpensItsBannerAndAnUpwardSwipeTurnsThePage()
     {
         var player = new Player();
