@@ -256,11 +256,8 @@ public class Customized : MonoBehaviour {
             tg.onValueChanged.AddListener((bool isOn) => {
                 if(isOn) {
                     _banner = "detail:" + name;
-                    // The selected product is sent to the Android host as "detail:" followed by
-                    // the id, through the current UnityPlayer activity.
-                    AndroidJavaClass js = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-                    AndroidJavaObject jo = js.GetStatic<AndroidJavaObject>("currentActivity");
-                    jo.Call("sendMessageToAndroid", _banner);
+                    // The selected product is sent to the host app as "detail:" followed by the id.
+                    MessageFromIOS.SendMessageToAPP(_banner);
 
                     Goods_container.SetActive(false);
                     cusdetail.SetActive(true);

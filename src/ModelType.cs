@@ -215,11 +215,8 @@ public class ModelType : MonoBehaviour {
     {
         isdetailPanal = true;
         _banner = "detail:" + this.name;
-        // The Android activity is assumed to expose sendMessageToAndroid; the message takes the
-        // form "detail:" plus this object's name.
-        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        jo.Call("sendMessageToAndroid",_banner);
+        // The message takes the form "detail:" plus this object's name.
+        MessageFromIOS.SendMessageToAPP(_banner);
         if(materials_container != null)
         {
             Destroy(materials_container);
