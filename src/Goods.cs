@@ -156,8 +156,11 @@ public class Goods : MonoBehaviour
 			www = null;
 			Resources.UnloadUnusedAssets ();
 		}
-
-
+		else
+		{
+			Debug.Log(www.error);
+			DestroyLoading();
+		}
 	}
     public void callbackLoadModel() {
         haveJson = true;
@@ -191,7 +194,7 @@ public class Goods : MonoBehaviour
         string url = getUrlToLocal(s);
 		wwwModel = new WWW (url);
 		yield return wwwModel;
-		if (wwwModel.isDone) {
+		if (wwwModel.isDone && wwwModel.assetBundle != null) {
                 if(modelObject.transform.childCount == 0)
                 {
                     obj = Instantiate(wwwModel.assetBundle.mainAsset) as GameObject;
@@ -222,6 +225,10 @@ public class Goods : MonoBehaviour
 			ModelType.goodsInstance.setDisableControl(false, true, false);
 
 
+		}
+		else
+		{
+			DestroyLoading();
 		}
 	}
 

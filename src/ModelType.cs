@@ -391,9 +391,9 @@ public class ModelType : MonoBehaviour {
             return;
         }
         if (materials_container.GetComponent<ScrollRect>().verticalNormalizedPosition < 1.0f) {
-            // Adding count/3 moves far past the 0 to 1 range; with 6 fabrics the step is 2.0.
-            // ScrollRect clamps this, so in effect each click jumps to the top.
-            float num = this.detialJson["materials"].Count / 3.0f;
+            // One page of three fabrics: the scroll range covers count - 3 fabrics, so with 9
+            // fabrics each click moves 0.5.
+            float num = 3.0f / (this.detialJson["materials"].Count - 3);
             materials_container.GetComponent<ScrollRect>().verticalNormalizedPosition += num;
         }
     }
@@ -404,8 +404,8 @@ public class ModelType : MonoBehaviour {
             return;
         }
         if (materials_container.GetComponent<ScrollRect>().verticalNormalizedPosition > 0.0f) {
-            // Same step as LastButtonClick, so in effect each click jumps to the bottom.
-            float num = this.detialJson["materials"].Count / 3.0f;
+            // Same step as LastButtonClick.
+            float num = 3.0f / (this.detialJson["materials"].Count - 3);
             materials_container.GetComponent<ScrollRect>().verticalNormalizedPosition -= num; 
         }
     }

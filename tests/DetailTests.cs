@@ -120,6 +120,17 @@ public class DetailTests
     }
 
     [Fact]
+    public void AProductOrModelThatFailsToLoadStopsTheSpinner()
+    {
+        Player player = Open("detail:2,106");
+        Assert.False(Player.Find(Panel + "/clothesLoading").activeSelf);
+
+        player.Run("app goHome\napp detail:2,999\nwait 1");
+        Assert.False(Player.Find(Panel + "/clothesLoading").activeSelf);
+        Assert.Empty(player.Exceptions);
+    }
+
+    [Fact]
     public void AShoeStaysOnTheCubeAndTurnsFreelyInFullScreen()
     {
         Player player = Open("detail:3,103");
