@@ -242,7 +242,7 @@ public class TestHome : MonoBehaviour {
             int num = getData["data"].Count;
             for (int i = 0; i < getData["data"].Count; i++)
             {
-                if ((string)getData["data"][i][fbx_file_id] == null)
+                if (getData["data"][i][fbx_file_id] == null)
                 {
                     num--;
                 }
@@ -297,6 +297,11 @@ public class TestHome : MonoBehaviour {
         for (int i = 0; i < hpJsons["data"].Count; i++)
         {
             int t = i;
+            if (hpJsons["data"][t][fbx_file_id] == null)
+            {
+                sumload--; //没有模型的产品不加载
+                continue;
+            }
             StartCoroutine(LoadHomeGood(hpJsons["data"][t][fbx_file_id].ToString(), t));
         }
     }
@@ -316,7 +321,7 @@ public class TestHome : MonoBehaviour {
         Debug.Log("url = " + url);
         yield return www;
 
-        if (www.isDone)
+        if (www.isDone && www.assetBundle != null)
         {
             Debug.Log("模型加载完毕");
             Debug.Log(www);
@@ -329,19 +334,25 @@ public class TestHome : MonoBehaviour {
             modelObject[p].SetActive(false);
             cur_load++;
             www.assetBundle.Unload(false);
+            www.Dispose();
             www = null;
             Debug.Log("sumload=" + sumload);
             Debug.Log("cur_load=" + cur_load);
-            if (sumload == cur_load && !detailPanal.activeInHierarchy && !cusPanal.activeInHierarchy)
-            {
-                showModel(0);
-            }
             if (p == 0)
             {
                 //更换材料
                 StartCoroutine(changeMaterial(hpJsons["data"][0]["sku"]["material_file_id"].ToString(), 0));
             }
             setDisableControl(false, true, false); //旋转模型可以练习   进入主页后再改变这些
+        }
+        else
+        {
+            sumload--; //加载失败的模型不计入
+            canRefresh = true;
+        }
+        if (sumload == cur_load && modelObject[0] != null && !detailPanal.activeInHierarchy && !cusPanal.activeInHierarchy)
+        {
+            showModel(0);
         }
     }
 
@@ -373,7 +384,7 @@ public class TestHome : MonoBehaviour {
                             }
                             //把不一样的储存，与下载的其他产品Id不一样
                             currentId = hpJsons["data"][t]["id"].ToString();
-                            typeId = hpJsons["data"][modelNumber]["product_class_id"].ToString();
+                            typeId = hpJsons["data"][t]["product_class_id"].ToString();
                             Vector3 pos_0 = new Vector3(0, 0, 0);
                             cube.transform.eulerAngles = pos_0;
                             modelNumber = t;
@@ -424,15 +435,16 @@ public class TestHome : MonoBehaviour {
         Debug.Log("面料加载完毕");
         Texture2D tex = null;
         tex = www.texture;
-        modelObject[modelNumber].GetComponent<Renderer>().material.mainTexture = tex;
+        www.Dispose();
+        modelObject[p].GetComponent<Renderer>().material.mainTexture = tex;
         if ((int)hpJsons["data"][p]["product_class_id"] == 3)
         {
             yinying.SetActive(true);
         }
-        if ((int)hpJsons["data"][p]["product_class_id"] == 3 && modelObject[modelNumber].transform.childCount == 0)
+        if ((int)hpJsons["data"][p]["product_class_id"] == 3 && modelObject[p].transform.childCount == 0)
         {
             GameObject yinyingClone = Instantiate(yinying);
-            yinyingClone.transform.SetParent(modelObject[modelNumber].transform, false);
+            yinyingClone.transform.SetParent(modelObject[p].transform, false);
             Vector3 tempPos = yinyingClone.transform.position;
             tempPos = new Vector3(tempPos.x - 0.086f, tempPos.y + 0.003f, tempPos.z + 0.03f);
             yinyingClone.transform.position = tempPos;
@@ -441,7 +453,7 @@ public class TestHome : MonoBehaviour {
         Debug.Log("detail = " + currentId);
         if (!homePanal.activeInHierarchy)
         {
-            modelObject[modelNumber].SetActive(false);
+            modelObject[p].SetActive(false);
         }
     }
 

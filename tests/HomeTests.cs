@@ -28,6 +28,33 @@ public class HomeTests
     }
 
     [Fact]
+    public void ADotTappedBeforeTheModelsLoadLeavesTheFirstFabricOnTheFirstModel()
+    {
+        var player = new Player();
+        player.Run("wait 0.3\nclick " + Dots + "/#2\nwait 1.5");
+
+        Assert.EndsWith("Renderer:fabrics_blue.png", Player.Show("Cube/#2"));
+        Assert.EndsWith("Renderer:none", Player.Show("Cube/#4"));
+    }
+
+    [Fact]
+    public void AModelThatIsNotABundleIsLeftOutAndRefreshStillWorks()
+    {
+        var player = new Player();
+        player.Run("wait 1.5");
+        File.WriteAllText(Path.Combine(player.Cache, "models_trousers.unity3d"), "not a bundle");
+
+        player.Run("send TestHome Refresh\nwait 1.5");
+
+        Assert.Equal(2, Player.Find("Cube").transform.childCount - 2);
+        Assert.Equal("Cube/models_shirt(Clone) active pos(0, -1, 0) rot(0, 0, 0) Renderer:fabrics_blue.png", Player.Show("Cube/#2"));
+        int requests = player.Served.Count(l => l.Contains("banner"));
+        player.Run("send TestHome Refresh\nwait 1.5");
+        Assert.Equal(requests + 1, player.Served.Count(l => l.Contains("banner")));
+        Assert.Empty(player.Exceptions);
+    }
+
+    [Fact]
     public void TheThumbnailListIsDownloadedIntoTheCache()
     {
         var player = new Player();

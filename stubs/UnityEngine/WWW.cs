@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's WWW and AssetBundle. Requests are real HTTP; the SHOP_SERVER
 // setting (for example http://127.0.0.1:8090) points every http/https URL at this machine, keeping
 // the path. file:// URLs read the file. A bundle's main asset is a blank placeholder GameObject with
-// a Renderer, named after the bundle file.
+// a Renderer, named after the bundle file; bytes that are not a placeholder bundle give no bundle.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -80,7 +80,7 @@ namespace UnityEngine
         {
             get
             {
-                if (!isDone || error != null) return null;
+                if (!isDone || error != null || !System.Text.Encoding.ASCII.GetString(bytes).StartsWith("placeholder asset bundle")) return null;
                 var go = new GameObject(Path.GetFileNameWithoutExtension(UnEscapeURL(FileName)), false);
                 go.AddComponent<MeshRenderer>();
                 return new AssetBundle { mainAsset = go };
