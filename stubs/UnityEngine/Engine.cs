@@ -217,6 +217,9 @@ namespace UnityEngine
             if (o is GameObject go)
             {
                 foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
+                // As in Unity, a live object's enabled behaviours get OnDisable before they go.
+                if (go.inScene && go.activeInHierarchy)
+                    foreach (Component c in go.components.ToArray()) if (c is Behaviour b && b.enabled) Call(b, "OnDisable");
                 foreach (Component c in go.components) { c.destroyed = true; (c as MonoBehaviour)?.StopAllCoroutines(); }
                 if (go.transform.parentTransform != null) go.transform.parentTransform.children.Remove(go.transform);
                 sceneRoots.Remove(go);
