@@ -227,6 +227,7 @@ public class CusGoods : MonoBehaviour
 		} else { // 出现请求错误
 		
 			Debug.Log("下载错误");
+			maskImage.SetActive(false);//左边转圈结束
 		}
 
 	}
@@ -528,7 +529,7 @@ public class CusGoods : MonoBehaviour
 		yield return wwwModel;
 		
 		
-		if (wwwModel.isDone) {
+		if (wwwModel.isDone && wwwModel.assetBundle != null) {
 			this.obj = (Instantiate (wwwModel.assetBundle.mainAsset) as GameObject);
 			
 			this.obj.transform.SetParent (modelObject.transform, false);
@@ -565,6 +566,9 @@ public class CusGoods : MonoBehaviour
 				LoadFigsPart ();
 			}
 			
+		} else {
+			DestroyLoading ();
+			maskImage.SetActive (false);//左边转圈结束
 		}
 		
 	}
@@ -686,7 +690,7 @@ public class CusGoods : MonoBehaviour
 			yield return www;
 			if (www.error == null) { //没有错误
 				
-				if(currentSecItem.currentMaterialItemList[currentSecItem.modelnum].modelItem_wrap.transform.childCount!=0){
+				if(btn.transform.parent.childCount!=0){
 					
 					Image theImage = btn.transform.GetChild(0).GetComponent<Image>();
 					
@@ -812,7 +816,7 @@ public class CusGoods : MonoBehaviour
 		}
 		
 		currentSecItem.currentMaterialItemList [currentSecItem.modelnum].partModel.SetActive(true);
-		if(lastModelNum!=-1){
+		if(lastModelNum!=-1 && currentSecItem.currentMaterialItemList [lastModelNum].partModel != null){
 			currentSecItem.currentMaterialItemList [lastModelNum].partModel.SetActive(false);				
 		}
 	

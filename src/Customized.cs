@@ -118,6 +118,7 @@ public class Customized : MonoBehaviour {
             return;
         }
         lastTypeID = typeid;
+        DestroyGoodsBtns();
         cusPanal.SetActive(true);
         MessageFromIOS.ShowHomePage(false);
 
@@ -166,6 +167,8 @@ public class Customized : MonoBehaviour {
          "http://app.shopdemo.example/api/custom/products/" + lastTypeID;
         WWW www = new WWW(url, null, headers);
         yield return www;
+        if(www.error != null)
+            yield break;
 
         JsonData jarr = JsonMapper.ToObject(www.text);
         jsons = jarr;
@@ -183,6 +186,8 @@ public class Customized : MonoBehaviour {
              "http://app.shopdemo.example/api/product/" + id;
         WWW www = new WWW(url, null, headers);
         yield return www;
+        if(www.error != null)
+            yield break;
 
         JsonData jarr = JsonMapper.ToObject(www.text);
         jsons = jarr;
@@ -194,6 +199,9 @@ public class Customized : MonoBehaviour {
     /// </summary>
     /// <param name="name"></param>
     public void TestCusGoods(string name) {
+        // A product still shown is closed first, with its model and menus.
+        if(GoodsObj != null)
+            ExitCusDetail();
         // Scaling and X movement stay enabled and Y movement is disabled while a product is being
         // customized.
         setDisableControl(false, true, false);
@@ -302,7 +310,7 @@ public class Customized : MonoBehaviour {
             if(www.error == null) {
                 Image img = mobj.transform.GetChild(0).GetComponent<Image>();
                 img.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one * 0.5f);
-                thumbImage.Add(name, img.sprite);
+                thumbImage[name] = img.sprite;
                 www = null;
                 // Once the request is dropped, unloading unused assets frees the downloaded data
                 // that is no longer referenced. The sprite stays alive through the cache.

@@ -29,6 +29,10 @@ public class GarmentTests
         Assert.Contains("Toggle:off", Player.Show(List + "/301btn/toggle"));
         Assert.True(Player.Find(Detail).activeSelf);
         Assert.EndsWith("Renderer:red.png _UV2Tex:transparent", Player.Show(Models + "/#0"));
+
+        player.Run("send Customized ExitCusDetail\nsend Customized Inter 2\nframes 3");
+        Assert.Equal(1, Player.Find(List).transform.childCount);
+        Assert.EndsWith("Toggle:off Image:dress.png", Player.Show(List + "/302btn/toggle"));
         Assert.Empty(player.Exceptions);
     }
 
@@ -52,6 +56,15 @@ public class GarmentTests
         int colour = served.IndexOf("GET /api/image/fabrics/red.png");
         int sleeve = served.IndexOf("GET /api/image/models/sleeve-long.unity3d");
         Assert.True(body >= 0 && body < colour && colour < sleeve);
+
+        player.Run("send Customized InterByID 302\nwait 2");
+        Assert.Equal(1, Player.Find("Cube/modelmanage").transform.childCount);
+        Assert.EndsWith("Renderer:red.png _UV2Tex:transparent", Player.Show("Cube/modelmanage/302/model/#0"));
+        Assert.Equal(2, Player.Find(Detail + "/mainItem_container/#0").transform.childCount);
+
+        player.Run("send Customized InterByID 303\nwait 2");
+        Assert.False(Player.Find(Detail + "/clothesLoading").activeSelf);
+        Assert.False(Player.Find(Detail + "/maskImage").activeSelf);
         Assert.Empty(player.Exceptions);
     }
 
