@@ -200,9 +200,11 @@ public class CustomizedMade : MonoBehaviour
     private void LoadByGoodid(string goodid)
     {
         // loadOver stays false until BindingMainbtnAndSecItem finishes. Until then a new
-        // InterByGoodid call starts another load instead of reusing the menus.
+        // InterByGoodid call starts another load instead of reusing the menus. Once the product
+        // JSON is parsed its materials are kept, because a later response is ignored.
         loadOver = false;
-        materialsInfo.Clear();
+        if (jsons == null)
+            materialsInfo.Clear();
         StartCoroutine(loadGoodInfo(goodid));
     }
 
@@ -295,6 +297,7 @@ public class CustomizedMade : MonoBehaviour
         else
         {
             Debug.Log("error");
+            loading.SetActive(false);
         }
     }
 
@@ -571,6 +574,11 @@ public class CustomizedMade : MonoBehaviour
             }
         }
 
+        // A kept custom value may have no material behind it, and then no thumbnail.
+        if (selectedMat == null)
+        {
+            return;
+        }
         StartCoroutine(new MaterialsLoader(selectedMat).loadGoodThumb(spec, delegate
         {
             valsInfo.btn.transform.GetChild(0).GetChild(0).GetComponent<RawImage>().texture = selectedMat.thumbImage;
@@ -765,14 +773,17 @@ public class CustomizedMade : MonoBehaviour
                             }
                             lastBtn = specNow.valsinfo[p].btn;
                             // Turning a value on shows its model. The toggle group turns the
-                            // previous value off first, which hides that value's model.
-                            specNow.btnAndDetailsInfo[specNow.valsinfo[p].btn].model.SetActive(true);
+                            // previous value off first, which hides that value's model. A value
+                            // with no model of its own (a material or the custom value) shows none.
+                            if (specNow.btnAndDetailsInfo.ContainsKey(specNow.valsinfo[p].btn))
+                                specNow.btnAndDetailsInfo[specNow.valsinfo[p].btn].model.SetActive(true);
                             specNow.valsinfo[p].btn.transform.GetChild(0).GetChild(1).gameObject.SetActive(true);
                             MessageFromIOS.SendValidToPhone(specNow.valsinfo[p].id);
                         }
                         else
                         {
-                            specNow.btnAndDetailsInfo[specNow.valsinfo[p].btn].model.SetActive(false);
+                            if (specNow.btnAndDetailsInfo.ContainsKey(specNow.valsinfo[p].btn))
+                                specNow.btnAndDetailsInfo[specNow.valsinfo[p].btn].model.SetActive(false);
                             specNow.valsinfo[p].btn.transform.GetChild(0).GetChild(1).gameObject.SetActive(false);
                         }
                     });
@@ -944,7 +955,8 @@ public class CustomizedMade : MonoBehaviour
                 indexI = i;
             }
         }
-        if (LingZiSpecId == string.Empty)
+        // The linked material may also be missing from the LingZi spec's values.
+        if (LingZiSpecId == string.Empty || indexI == -1)
         {
             return;
         }
@@ -957,8 +969,8 @@ public class CustomizedMade : MonoBehaviour
     //加载独立的请求material
     IEnumerator LoadMaterialByUrl(GameObject obj, string url)
     {
-        // On the very first texture load the model is hidden until its texture arrives, so it
-        // never shows untextured. After the first success, models stay visible while swapping.
+        // On the very first texture load the model is hidden until its texture arrives or fails
+        // to. After the first success, models stay visible while swapping.
         if (firstShow)
         {
             obj.SetActive(false);
@@ -979,6 +991,10 @@ public class CustomizedMade : MonoBehaviour
             Resources.UnloadUnusedAssets();//loaded材质常驻内存，unload内存卸载不可见资源
             obj.SetActive(true);
             firstShow = false;
+        }
+        else
+        {
+            obj.SetActive(true); //加载失败时不让模型一直隐藏
         }
     }
 

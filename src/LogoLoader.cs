@@ -27,8 +27,11 @@ public class LogoLoader
 		{  
 			Texture tex = www.texture;
 			model.GetComponent<Renderer> ().material.SetTexture ("_UV2Tex", tex);
+			www.Dispose();
 			www = null;   
 			Resources.UnloadUnusedAssets ();    
+		}else{
+			www.Dispose();
 		}
 	}
 }

@@ -47,10 +47,12 @@ public class MaterialsLoader
 		{  
 			getMaterial.thumbImage = www.texture;
 
+			www.Dispose();
 			www = null;
 			Resources.UnloadUnusedAssets ();   
 			callback (spec);
 		}else{
+			www.Dispose();
 			Debug.Log("error");
 		}
 	}

@@ -47,6 +47,12 @@ public class ModelLoader :MonoBehaviour
 			www = null;
 
 			callback ();
+		}else{
+			// 模型下载失败：以空物体占位，其余模型与材质照常加载
+			getDetail.model = new GameObject (getDetail.fbx_file_id.Replace ("/","_"), typeof(MeshRenderer));
+			getDetail.model.SetActive (false);
+			www.Dispose();
+			callback ();
 		}
 
 	}
@@ -63,9 +69,12 @@ public class ModelLoader :MonoBehaviour
 		{  
 			getDetail.thumbImage = www.texture;
 
+			www.Dispose();
 			www = null;
 			Resources.UnloadUnusedAssets ();   
 			callback (spec);
+		}else{
+			www.Dispose();
 		}
 	}
 

@@ -38,9 +38,12 @@ public class SpecLoader
 		{  
 			getSpec.thumbImage = www.texture;
 
+			www.Dispose();
 			www = null;
 			Resources.UnloadUnusedAssets ();   
 			callback (spec);
+		}else{
+			www.Dispose();
 		}
 	}
 

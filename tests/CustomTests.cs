@@ -21,6 +21,22 @@ public class CustomTests
     static string Value(int spec, int value) => "click " + Values + "/#" + spec + "/values/#" + value + "/toggle\nframes 3";
 
     [Fact]
+    public void AReentryWhileLoadingAMissingModelAnUnbackedValueAndAnUnlistedLinkStillBuildTheView()
+    {
+        var player = new Player();
+        player.Run("wait 1.5\napp customDetail:2,201\nwait 0.5\nsend 201 InterByGoodid 201\nwait 3");
+        Assert.EndsWith("Renderer:fabrics_blue.png _UV2Tex:prints_star.png", Player.Show(Model + "/#0"));
+
+        player.Run("app goHome\napp customDetail:2,202\nwait 3");
+        Assert.False(Player.Find("Canvas/cusPanal/loading").activeSelf);
+        Assert.Equal(4, Player.Find(Specs).transform.childCount);
+        player.Run(Value(0, 2) + "\n" + Value(0, 1));
+        Assert.Equal("specValChanged:12", player.ToApp.Last());
+        Assert.EndsWith("Renderer:fabrics_blue.png _UV2Tex:prints_star.png", Player.Show("Cube/cusModelManage/202/model/#0"));
+        Assert.Empty(player.Exceptions);
+    }
+
+    [Fact]
     public void CustomDetailBuildsTheSpecsAndChoosesEachFirstValue()
     {
         Player player = Open();
