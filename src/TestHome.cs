@@ -347,6 +347,7 @@ public class TestHome : MonoBehaviour {
         }
         else
         {
+            www.Dispose();
             sumload--; //加载失败的模型不计入
             canRefresh = true;
         }
