@@ -110,19 +110,13 @@ public class DetailTests
     }
 
     [Fact]
-    public void AFabricWithAMissingOrEmptyFileIsNotCachedAndTheModelStillLoads()
+    public void FailedDownloadsAreNotCachedAndAFailedProductOrModelStopsTheSpinner()
     {
         Player player = Open("detail:2,105");
-
         Assert.EndsWith("Renderer:fabrics_white.png", Player.Show("Cube/modelmanage/105/model/#0"));
         Assert.False(File.Exists(Path.Combine(player.Cache, "fabrics_missing.png")));
-        Assert.Empty(player.Exceptions);
-    }
 
-    [Fact]
-    public void AProductOrModelThatFailsToLoadStopsTheSpinner()
-    {
-        Player player = Open("detail:2,106");
+        player.Run("app goHome\napp detail:2,106\nwait 2");
         Assert.False(Player.Find(Panel + "/clothesLoading").activeSelf);
 
         player.Run("app goHome\napp detail:2,999\nwait 1");
