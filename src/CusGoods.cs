@@ -157,7 +157,7 @@ public class CusGoods : MonoBehaviour
 		
 		ToggleGrouppfb=Customized.cusInstance.ToggleGrouppfb;
 		
-		modelObject = base.gameObject.transform.GetChild(0).gameObject;
+		modelObject = transform.GetChild(0).gameObject;
 		
 		newShader = Shader.Find("TextureForUV1");
 	}
@@ -530,7 +530,7 @@ public class CusGoods : MonoBehaviour
 		
 		
 		if (wwwModel.isDone && wwwModel.assetBundle != null) {
-			this.obj = (Instantiate (wwwModel.assetBundle.mainAsset) as GameObject);
+			this.obj = Instantiate (wwwModel.assetBundle.mainAsset) as GameObject;
 			
 			this.obj.transform.SetParent (modelObject.transform, false);
 			

@@ -70,11 +70,11 @@ public class Customized : MonoBehaviour {
     public GameObject materialBtnPrefabs;                    //材料介绍容器不用了
     public ToggleGroup materialToggle;                       //材料介绍组合不用了
     public GameObject Goods_container;                       //商品容器--------
-    private Dictionary<string, UnityEngine.GameObject> GoodsModel = new Dictionary<string, UnityEngine.GameObject>();
+    private Dictionary<string, GameObject> GoodsModel = new Dictionary<string, GameObject>();
     private List<GameObject> btnArr_Goods = new List<GameObject>();
     public Texture transparentImage;
     public GameObject maskImage;
-    private Dictionary<string, UnityEngine.Sprite> thumbImage = new Dictionary<string, UnityEngine.Sprite>();
+    private Dictionary<string, Sprite> thumbImage = new Dictionary<string, Sprite>();
     private JsonData jsons;                                    //全局商品数据   
     public bool isShowPerson;                                 //是不是显示模特
     public bool isFullScreen;                                 //是否全屏
@@ -173,7 +173,7 @@ public class Customized : MonoBehaviour {
         JsonData jarr = JsonMapper.ToObject(www.text);
         jsons = jarr;
         // The number of entries under "id" sets how many list buttons are created.
-        CreateGoodsItem((int)jarr["id"].Count);
+        CreateGoodsItem(jarr["id"].Count);
     }
 
     /// <summary>

@@ -122,7 +122,7 @@ public class CustomizedMade : MonoBehaviour
         toggleGroupPfb = CustomType.cusInstance.toggleGroupPfb;
         shichuan = CustomType.cusInstance.shichuan;
         loading = CustomType.cusInstance.loading;
-        modelObject = transform.gameObject.transform.GetChild(0).gameObject;
+        modelObject = transform.GetChild(0).gameObject;
         transparentImage = CustomType.cusInstance.transparentImage;
 
         testCusPanal = Instantiate(CustomType.cusInstance.testCusPanal);

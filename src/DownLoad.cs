@@ -11,10 +11,10 @@ public class DownLoad : MonoBehaviour
 	private string webroot = "http://images.example/api/image/";
 	private int count = 0;
 
-	private LitJson.JsonData home_jsons_copy;
-	private LitJson.JsonData detial_jsons_copy;
-	private LitJson.JsonData cus_jsons_copy;
-	private LitJson.JsonData thumbType_jsons_copy;
+	private JsonData home_jsons_copy;
+	private JsonData detial_jsons_copy;
+	private JsonData cus_jsons_copy;
+	private JsonData thumbType_jsons_copy;
 	private int home = 0;
 	private int detial = 0;
 	private int cus = 0;
@@ -177,7 +177,7 @@ public class DownLoad : MonoBehaviour
 	public void jsonToLoadResourcesDetial(JsonData jd){
 		detial = 1;
 		detial_jsons_copy = jd;
-		modelName = GetModelName (((object)jd ["fbx_file_id"]).ToString ());
+		modelName = GetModelName (jd ["fbx_file_id"].ToString ());
 		jsonToQueueOneMaterialDetial ();
 		reDoAsset ();
 	}
@@ -309,9 +309,9 @@ public class DownLoad : MonoBehaviour
 	/**
 	 * 创建信息文件
 	 */
-	public void CreateJsonFile(LitJson.JsonData jd)
+	public void CreateJsonFile(JsonData jd)
 	{
-		LitJson.JsonData itemData = new LitJson.JsonData();
+		JsonData itemData = new JsonData();
 		itemData["alreadyDown"] = quenes_length;
 		string info = itemData.ToJson ();
 	}
@@ -325,11 +325,11 @@ public class DownLoad : MonoBehaviour
 		}
 		if (detial == 1) {
 			detial = 0;
-			GameObject.Find (((object)detial_jsons_copy ["id"]).ToString ()).GetComponent<Goods> ().callbackLoadModel ();
+			GameObject.Find (detial_jsons_copy ["id"].ToString ()).GetComponent<Goods> ().callbackLoadModel ();
 		}
 		if (cus == 1) {
 			cus = 0;
-			GameObject.Find (((object)cus_jsons_copy ["id"]).ToString ()).GetComponent<CustomizedMade> ().CallbackCus ();
+			GameObject.Find (cus_jsons_copy ["id"].ToString ()).GetComponent<CustomizedMade> ().CallbackCus ();
 		}
 	}
 		

@@ -365,7 +365,7 @@ public class TestHome : MonoBehaviour {
         for (int i = 0; i < btnArr_homeBtns.Count; i++)
         {
             int t = i;
-            if (t < (int)hpJsons["data"].Count)
+            if (t < hpJsons["data"].Count)
             {
                 Toggle btnToggle = btnArr_homeBtns[t].GetComponent<Toggle>();
 

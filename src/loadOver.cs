@@ -6,7 +6,7 @@ public class loadOver : MonoBehaviour
 
 	private void Start()
 	{
-		overload = base.gameObject.GetComponent<Animator>();
+		overload = gameObject.GetComponent<Animator>();
 	}
 
 	private void Update()

@@ -1,5 +1,3 @@
-using SevenZip.Compression.RangeCoder;
-
 namespace SevenZip.Compression.RangeCoder
 {
 	internal struct BitTreeDecoder
