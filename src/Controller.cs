@@ -330,7 +330,7 @@ public class Controller : MonoBehaviour
         {
             if (offsetY > J_Y_MOVE_DELTA)
             {
-                if (upDown == 0 && oeNoMove == false)
+                if (upDown == ControlType.MoveCam && oeNoMove == false)
                 { //camera Move
                     Vector3 pos = trCam.localPosition;
                     // Dragging up lowers the camera, scaled by VSpeed.
@@ -354,7 +354,7 @@ public class Controller : MonoBehaviour
             }
             else if (offsetY < -J_Y_MOVE_DELTA)
             {
-                if (upDown == 0 && oeNoMove == false)
+                if (upDown == ControlType.MoveCam && oeNoMove == false)
                 { //camera Move
                     Vector3 pos = trCam.localPosition;
                     pos.y -= offsetY * Time.deltaTime * J_CAMMOVE_SPEED * VSpeed;

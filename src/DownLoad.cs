@@ -203,8 +203,7 @@ public class DownLoad : MonoBehaviour
 		string url = quenes [dicIndex];
 		url = WWW.UnEscapeURL (url);
 		string filename= url.Replace("/","_");
-		string localPath = null;
-		localPath = Application.persistentDataPath+"//"+filename;
+		string localPath = Application.persistentDataPath+"//"+filename;
 
 		Debug.Log("第"+dicIndex+"个路径："+localPath);
 		FileInfo fileInfo = new FileInfo (localPath);

@@ -177,8 +177,7 @@ public class Goods : MonoBehaviour
 	void CreateMaterialItem(int num){
 		for (int i = 0; i < num; i++) {
 
-			GameObject materialBtnObj;
-			materialBtnObj = Instantiate(materialBtnPrefabs);
+			GameObject materialBtnObj = Instantiate(materialBtnPrefabs);
 			materialBtnObj.transform.SetParent(materials_wrap.transform, true);
 			materialBtnObj.transform.localScale = Vector3.one;
 			Text text = materialBtnObj.transform.GetChild (0).GetChild (0).GetComponent<Text> ();

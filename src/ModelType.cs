@@ -393,8 +393,7 @@ public class ModelType : MonoBehaviour {
         if (materials_container.GetComponent<ScrollRect>().verticalNormalizedPosition < 1.0f) {
             // One page of three fabrics: the scroll range covers count - 3 fabrics, so with 9
             // fabrics each click moves 0.5.
-            float num = 3.0f / (this.detialJson["materials"].Count - 3);
-            materials_container.GetComponent<ScrollRect>().verticalNormalizedPosition += num;
+            materials_container.GetComponent<ScrollRect>().verticalNormalizedPosition += 3.0f / (this.detialJson["materials"].Count - 3);
         }
     }
 
@@ -405,8 +404,7 @@ public class ModelType : MonoBehaviour {
         }
         if (materials_container.GetComponent<ScrollRect>().verticalNormalizedPosition > 0.0f) {
             // Same step as LastButtonClick.
-            float num = 3.0f / (this.detialJson["materials"].Count - 3);
-            materials_container.GetComponent<ScrollRect>().verticalNormalizedPosition -= num; 
+            materials_container.GetComponent<ScrollRect>().verticalNormalizedPosition -= 3.0f / (this.detialJson["materials"].Count - 3);
         }
     }
 

@@ -277,12 +277,9 @@ public class TestHome : MonoBehaviour {
             Text btn_txt = btn_temp.transform.GetChild(2).GetComponent<Text>();
             btn_txt.color = Color.white;
             btn_txt.fontSize = 20;
-            int t = i;
-            int _t = t + 1;
-            btn_txt.text = _t.ToString();
+            btn_txt.text = (i + 1).ToString();
             btnArr_homeBtns.Add(btn_temp);
-            GameObject obj_temp = null;
-            modelObject.Add(i, obj_temp);//占个位子
+            modelObject.Add(i, null);//占个位子
         }
     }
 
@@ -296,13 +293,12 @@ public class TestHome : MonoBehaviour {
         sumload = hpJsons["data"].Count;
         for (int i = 0; i < hpJsons["data"].Count; i++)
         {
-            int t = i;
-            if (hpJsons["data"][t][fbx_file_id] == null)
+            if (hpJsons["data"][i][fbx_file_id] == null)
             {
                 sumload--; //没有模型的产品不加载
                 continue;
             }
-            StartCoroutine(LoadHomeGood(hpJsons["data"][t][fbx_file_id].ToString(), t));
+            StartCoroutine(LoadHomeGood(hpJsons["data"][i][fbx_file_id].ToString(), i));
         }
     }
 
@@ -386,8 +382,7 @@ public class TestHome : MonoBehaviour {
                             //把不一样的储存，与下载的其他产品Id不一样
                             currentId = hpJsons["data"][t]["id"].ToString();
                             typeId = hpJsons["data"][t]["product_class_id"].ToString();
-                            Vector3 pos_0 = new Vector3(0, 0, 0);
-                            cube.transform.eulerAngles = pos_0;
+                            cube.transform.eulerAngles = Vector3.zero;
                             modelNumber = t;
                             hideModel();
                             if (modelObject[modelNumber] != null)
@@ -434,8 +429,7 @@ public class TestHome : MonoBehaviour {
         WWW www = new WWW(url);
         yield return www;
         Debug.Log("面料加载完毕");
-        Texture2D tex = null;
-        tex = www.texture;
+        Texture2D tex = www.texture;
         www.Dispose();
         modelObject[p].GetComponent<Renderer>().material.mainTexture = tex;
         if ((int)hpJsons["data"][p]["product_class_id"] == 3)
