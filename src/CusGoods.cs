@@ -34,7 +34,7 @@ public class CusGoods : MonoBehaviour
 
 	GameObject lastMatbtn;
 
-	private int num;
+	private int mainBtnIndex;
 
 	GameObject shoeShadow;
 
@@ -768,11 +768,11 @@ public class CusGoods : MonoBehaviour
 
 		changeColorAndShow ();
 	
-		if (num < mainBtnsToggle.Count - 1) {
-			mainBtnsToggle[num+1].isOn=true;
-			num++;
-		} else if (num != mainBtnsToggle.Count + 2){
-			num = mainBtnsToggle.Count + 2;
+		if (mainBtnIndex < mainBtnsToggle.Count - 1) {
+			mainBtnsToggle[mainBtnIndex+1].isOn=true;
+			mainBtnIndex++;
+		} else if (mainBtnIndex != mainBtnsToggle.Count + 2){
+			mainBtnIndex = mainBtnsToggle.Count + 2;
 			
 			
 			mainBtnsToggle[0].isOn=true;
@@ -820,11 +820,11 @@ public class CusGoods : MonoBehaviour
 			currentSecItem.currentMaterialItemList [lastModelNum].partModel.SetActive(false);				
 		}
 	
-		if (num < mainBtnsToggle.Count - 1) {
-			mainBtnsToggle[num+1].isOn=true;
-			num++;
-		} else if (num != mainBtnsToggle.Count + 2){
-			num = mainBtnsToggle.Count + 2;
+		if (mainBtnIndex < mainBtnsToggle.Count - 1) {
+			mainBtnsToggle[mainBtnIndex+1].isOn=true;
+			mainBtnIndex++;
+		} else if (mainBtnIndex != mainBtnsToggle.Count + 2){
+			mainBtnIndex = mainBtnsToggle.Count + 2;
 			
 			
 			mainBtnsToggle[0].isOn=true;

@@ -658,13 +658,13 @@ public class CustomType : MonoBehaviour
     /// <summary>
     /// 设置是否允许操作
     /// </summary>
-    /// <param name="x">是否禁止缩放</param>
+    /// <param name="scale">是否禁止缩放</param>
     /// <param name="y">是否禁止拖动-y</param>
-    /// <param name="scale">是否禁止拖动-x</param>
-    public void setDisableControl(bool x, bool y, bool scale)
+    /// <param name="x">是否禁止拖动-x</param>
+    public void setDisableControl(bool scale, bool y, bool x)
     {
-        Controller.cmd.disabledScale = x;
+        Controller.cmd.disabledScale = scale;
         Controller.cmd.disabledYMove = y;
-        Controller.cmd.disabledXMove = scale;
+        Controller.cmd.disabledXMove = x;
     }
 }

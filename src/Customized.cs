@@ -143,7 +143,7 @@ public class Customized : MonoBehaviour {
 
         cusPanal.SetActive(true);
         MessageFromIOS.ShowHomePage(false);
-        StartCoroutine(InterGoodsByType1(id));
+        StartCoroutine(InterGoodsByID(id));
     }
 
     private void DestroyGoodsBtns() {
@@ -180,7 +180,7 @@ public class Customized : MonoBehaviour {
     /// 显示单个商品（数量少时）
     /// </summary>
     /// <returns></returns>
-    IEnumerator InterGoodsByType1(string id) {
+    IEnumerator InterGoodsByID(string id) {
 
         string url = 
              "http://app.shopdemo.example/api/product/" + id;
@@ -641,14 +641,10 @@ public class Customized : MonoBehaviour {
     }    
 
 
-    /// <summary>
-    /// The parameters map to differently named settings: x sets disabledScale, y sets disabledYMove
-    /// and scale sets disabledXMove.
-    /// </summary>
-    public void setDisableControl(bool x, bool y, bool scale) {
-        Controller.cmd.disabledScale = x;
+    public void setDisableControl(bool scale, bool y, bool x) {
+        Controller.cmd.disabledScale = scale;
         Controller.cmd.disabledYMove = y;
-        Controller.cmd.disabledXMove = scale;
+        Controller.cmd.disabledXMove = x;
     }
     #endregion
 }

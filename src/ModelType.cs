@@ -602,12 +602,10 @@ public class ModelType : MonoBehaviour {
         clothesLoading.SetActive(false);
     }
 
-    public void setDisableControl(bool x,bool y,bool scale)
+    public void setDisableControl(bool scale,bool y,bool x)
     {
-        // The parameter names do not match their targets. x controls scaling, y controls Y
-        // movement, and scale controls X movement.
-        Controller.cmd.disabledScale = x;
+        Controller.cmd.disabledScale = scale;
         Controller.cmd.disabledYMove = y;
-        Controller.cmd.disabledXMove = scale;
+        Controller.cmd.disabledXMove = x;
     }
 }

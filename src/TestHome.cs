@@ -322,8 +322,8 @@ public class TestHome : MonoBehaviour {
             Debug.Log("模型加载完毕");
             Debug.Log(www);
             modelObject[p] = Instantiate(www.assetBundle.mainAsset) as GameObject;
-            Shader coma = Shader.Find("Unlit/Texture");         // 所有材质的shader（！！！有bug。首页模型颜色修改。手机上显示不正确。）
-            modelObject[p].GetComponent<Renderer>().material.shader = coma;
+            Shader shader = Shader.Find("Unlit/Texture");         // 所有材质的shader（！！！有bug。首页模型颜色修改。手机上显示不正确。）
+            modelObject[p].GetComponent<Renderer>().material.shader = shader;
             modelObject[p].transform.SetParent(cube.transform, false);
             modelObject[p].transform.localScale = Vector3.one;
             modelObject[p].transform.position = new Vector3(cube.transform.position.x, cube.transform.position.y - 1, cube.transform.position.z);
@@ -518,14 +518,14 @@ public class TestHome : MonoBehaviour {
     /// <summary>
     /// 设置控制器
     /// </summary>
-    /// <param name="x">If set to <c>true</c> x.</param>
-    /// <param name="y">If set to <c>true</c> y.</param>
     /// <param name="scale">If set to <c>true</c> scale.</param>
-    public void setDisableControl(bool x, bool y, bool scale)
+    /// <param name="y">If set to <c>true</c> y.</param>
+    /// <param name="x">If set to <c>true</c> x.</param>
+    public void setDisableControl(bool scale, bool y, bool x)
     {
-        Controller.cmd.disabledScale = x;
+        Controller.cmd.disabledScale = scale;
         Controller.cmd.disabledYMove = y;
-        Controller.cmd.disabledXMove = scale;
+        Controller.cmd.disabledXMove = x;
     }
 }
 
