@@ -76,14 +76,17 @@ namespace UnityEngine
 
         public void LoadImageIntoTexture(Texture2D tex) => tex.LoadImage(bytes, UnEscapeURL(FileName));
 
+        AssetBundle bundle;
+
+        /// <summary>As in Unity, one download holds one bundle, however often it is read.</summary>
         public AssetBundle assetBundle
         {
             get
             {
-                if (!isDone || error != null || !System.Text.Encoding.ASCII.GetString(bytes).StartsWith("placeholder asset bundle")) return null;
+                if (bundle != null || !isDone || error != null || !System.Text.Encoding.ASCII.GetString(bytes).StartsWith("placeholder asset bundle")) return bundle;
                 var go = new GameObject(Path.GetFileNameWithoutExtension(UnEscapeURL(FileName)), false);
                 go.AddComponent<MeshRenderer>();
-                return new AssetBundle { mainAsset = go };
+                return bundle = new AssetBundle { mainAsset = go };
             }
         }
 
